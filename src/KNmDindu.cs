@@ -79,13 +79,17 @@ namespace KNmDinduBD
 
         /// <summary>
         /// The address values are stored before the channel is built, so a later reconnect uses the
-        /// same values.
+        /// same values. The previous channel, faulted or not, is aborted so that it is released.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
 
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKNmDinduWCF>(valueA, valueB).Channel;
         }
 

@@ -34,6 +34,16 @@ namespace Tests
             Assert.Equal(new object[] { "luis" }, dataOut);
             Assert.Equal(1, other.ProgramLogin(new object[] { " " }, out dataOut, out error));
             Assert.Equal("ProgramLogin: falta el usuario", error);
+            // Setting the address again releases the previous connection, or the service soon takes no more.
+            var again = System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    other.Set_Appserver("localhost", server.Port.ToString());
+                    other.ProgramLogin(new object[] { "luis" }, out dataOut, out error);
+                }
+            });
+            Assert.True(again.Wait(TimeSpan.FromSeconds(20)));
             other.Dispose();
         }
 
