@@ -509,8 +509,8 @@ namespace KNmDinduBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                int resultg = this.com.GenerarRMT(pDataIn);
+                object[] arrDataIN = (object[])pDataIN;
+                int resultg = this.com.GenerarRMT(arrDataIN);
                 return resultg;
             }
             catch (FaultException wce)
@@ -535,8 +535,8 @@ namespace KNmDinduBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                this.com.AsignaEmpresa(pDataIn);
+                object[] arrDataIN = (object[])pDataIN;
+                this.com.AsignaEmpresa(arrDataIN);
             }
             catch (FaultException wce)
             {
@@ -560,10 +560,10 @@ namespace KNmDinduBD
         {
             try
             {
-                object[] pDataIn = (object[])pDataIN;
-                object[] pDataOut;
-                int resultg = this.com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
+                object[] arrDataIN = (object[])pDataIN;
+                object[] arrDataOUT;
+                int resultg = this.com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
                 return resultg;
             }
             catch (FaultException wce)
@@ -575,10 +575,10 @@ namespace KNmDinduBD
                 // The cast is repeated because the local variable from the try block is out of
                 // scope here. A failure during the retry reaches the caller unwrapped.
                 this.InicializaServer();
-                object[] pDataIn = (object[])pDataIN;
-                object[] pDataOut;
-                int resultg = this.com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
+                object[] arrDataIN = (object[])pDataIN;
+                object[] arrDataOUT;
+                int resultg = this.com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
                 return resultg;
 
             }
@@ -587,10 +587,10 @@ namespace KNmDinduBD
                 // Timeouts are retried the same way as communication failures, with a single
                 // reconnect and retry.
                 this.InicializaServer();
-                object[] pDataIn = (object[])pDataIN;
-                object[] pDataOut;
-                int resultg = this.com.EjecutarSQL(pDataIn, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
+                object[] arrDataIN = (object[])pDataIN;
+                object[] arrDataOUT;
+                int resultg = this.com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
                 return resultg;
             }
             catch (Exception e)
@@ -611,9 +611,9 @@ namespace KNmDinduBD
             try
             {
                 object[] arrData = (object[])pDataIn;
-                object[] pDataOut2;
-                int resultg = this.com.Procesar(arrData, out pDataOut2, out pStError);
-                pDataOut = pDataOut2;
+                object[] arrDataOut;
+                int resultg = this.com.Procesar(arrData, out arrDataOut, out pStError);
+                pDataOut = arrDataOut;
                 return resultg;
             }
             catch (FaultException wce)
@@ -647,9 +647,9 @@ namespace KNmDinduBD
             try
             {
                 object[] arrData = (object[])pDataIn;
-                object[] pDataOut2;
-                int resultg = this.com.Progreso(arrData, out pDataOut2, out pStError);
-                pDataOut = pDataOut2;
+                object[] arrDataOut;
+                int resultg = this.com.Progreso(arrData, out arrDataOut, out pStError);
+                pDataOut = arrDataOut;
                 return resultg;
             }
             catch (FaultException wce)
@@ -662,9 +662,9 @@ namespace KNmDinduBD
                 // timeout failures.
                 this.InicializaServer();
                 object[] arrData = (object[])pDataIn;
-                object[] pDataOut2;
-                int resultg = this.com.Progreso(arrData, out pDataOut2, out pStError);
-                pDataOut = pDataOut2;
+                object[] arrDataOut;
+                int resultg = this.com.Progreso(arrData, out arrDataOut, out pStError);
+                pDataOut = arrDataOut;
                 return resultg;
 
             }
@@ -672,9 +672,9 @@ namespace KNmDinduBD
             {
                 this.InicializaServer();
                 object[] arrData = (object[])pDataIn;
-                object[] pDataOut2;
-                int resultg = this.com.Progreso(arrData, out pDataOut2, out pStError);
-                pDataOut = pDataOut2;
+                object[] arrDataOut;
+                int resultg = this.com.Progreso(arrData, out arrDataOut, out pStError);
+                pDataOut = arrDataOut;
                 return resultg;
                
             }
