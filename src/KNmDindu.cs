@@ -510,8 +510,7 @@ namespace KNmDinduBD
             try
             {
                 object[] arrDataIN = (object[])pDataIN;
-                int resultg = this.com.GenerarRMT(arrDataIN);
-                return resultg;
+                return this.com.GenerarRMT(arrDataIN);
             }
             catch (FaultException wce)
             {
