@@ -3,6 +3,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using KNmDinduBD;
+using Xunit;
+
+// Mono loads WCF's configuration unsafely: two test classes building a ServiceHost at once can fail.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
